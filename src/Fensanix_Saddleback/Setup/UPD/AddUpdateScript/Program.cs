@@ -27,6 +27,10 @@ namespace AddUpdateScript
             try
             {
                 LogProvider.SetConsoleAppender("WARN");
+                if (args.Length > 0)
+                {
+                    CONNECTION_STRING = args[0];
+                }
                 Execute();
             }
             catch (Exception ex)
