@@ -171,8 +171,8 @@ namespace AddUpdateScript
 
         private static void RunStoredProcedureSqlScript(String spScript, PmxDbConnection conn)
         {
-            string tableScriptContent = ResourceHelper.ReadResourceContentAsString(Assembly.GetAssembly(typeof(SboCommands)), "Fensanix.Sbo.Garratec.Saddleback.Scripts.StoredProcedures." + spScript);
-            SboRecordsetHelper.RunSqlScript(s_log, tableScriptContent, conn);
+            string spScriptContent = ResourceHelper.ReadResourceContentAsString(Assembly.GetAssembly(typeof(SboCommands)), "Fensanix.Sbo.Garratec.Saddleback.Scripts.StoredProcedures." + spScript);
+            SboRecordsetHelper.RunSqlScript(s_log, spScriptContent, conn);
         }
 
         #endregion
