@@ -12,7 +12,6 @@ using System;
 using System.Diagnostics;
 using System.Reflection;
 using System.Transactions;
-using System.Runtime.CompilerServices;
 
 namespace AddUpdateScript
 {
