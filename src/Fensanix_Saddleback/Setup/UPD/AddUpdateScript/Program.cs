@@ -150,7 +150,7 @@ namespace AddUpdateScript
 
         #region add/update user field
         
-         private static void AddUpdateUserFieldsNotInTransaction(SboConnection conn, params Type[] types)
+        private static void AddUpdateUserFieldsNotInTransaction(SboConnection conn, params Type[] types)
         {
             var ufProvider = new SboUserFieldMDProvider(conn);
 
